@@ -6,14 +6,6 @@ using UnityEngine.UI;
 using System.Xml.Serialization;
 using System;
 
-/// <summary>
-/// Each value is used as an index into gamePanels, so the panel list set in the inspector must
-/// follow this exact order, from MapPanel at 0 to TutorPanel at 6.
-/// </summary>
-public enum GUIPanel {
-	MapPanel = 0, MenuPanel, PausePanel, LosePanel, PlayPanel, EditorPanel, TutorPanel
-}
-
 public class GUIManager : Singleton<GUIManager> {
 	[SerializeField] private Camera cam;
 	[SerializeField] private List<GameObject> gamePanels = new List<GameObject>();
