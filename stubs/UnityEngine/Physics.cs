@@ -154,6 +154,10 @@ namespace UnityEngine {
 						rb.velocity = new Vector3(-w * r.y, w * r.x, 0f);
 					}
 				}
+				else if (rb.IsSleeping()) {
+					rb.velocity = Vector3.zero;
+					rb.angularVelocity = Vector3.zero;
+				}
 				else {
 					rb.velocity = rb.velocity * (1f - Drag * dt);
 					rb.angularVelocity = rb.angularVelocity * (1f - Drag * dt);

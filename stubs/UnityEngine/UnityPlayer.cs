@@ -15,6 +15,15 @@ namespace UnityEngine {
 		static bool quit;
 
 		public static void Main(string[] args) {
+			Load();
+			string line;
+			while (!quit && !Application.QuitRequested && (line = Console.ReadLine()) != null) {
+				Command(line);
+			}
+			Close();
+		}
+
+		internal static void Load() {
 			Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 			foreach (var m in Assembly.GetExecutingAssembly().GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))) {
 				if (m.GetCustomAttribute<RuntimeInitializeOnLoadMethod>() != null) {
@@ -22,16 +31,16 @@ namespace UnityEngine {
 				}
 			}
 			Frames(1);
-			string line;
-			while (!quit && !Application.QuitRequested && (line = Console.ReadLine()) != null) {
-				try {
-					Command(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
-				}
-				catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException) {
-					Console.WriteLine("Bad command: " + line);
-				}
+		}
+
+		internal static void Command(string line) {
+			var a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			try {
+				Command(a);
 			}
-			Close();
+			catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException) {
+				Console.WriteLine("Bad command: " + line);
+			}
 		}
 
 		static void Command(string[] a) {
@@ -138,7 +147,7 @@ namespace UnityEngine {
 			return GameObject.All.Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<MonoBehaviour>()).ToArray();
 		}
 
-		static void Frames(int count) {
+		internal static void Frames(int count) {
 			for (int i = 0; i < count && !Application.QuitRequested; i++) {
 				Time.frameCount++;
 				Time.realtimeSinceStartup += FrameTime;

@@ -24,6 +24,19 @@ namespace Game.Tests {
 			get { return File.ReadAllText(Path.Combine(DataDir, "GlassSmash2.log")); }
 		}
 
+		/// <summary>
+		/// Writes the profile that the next start loads.
+		/// </summary>
+		public GameRun WithProfile(int level, bool tutor, params int[] perfectLevels) {
+			var profile = new DataManager.Profile(level, true) { Tutor = tutor };
+			foreach (int n in perfectLevels) {
+				profile.LevelMap[n - 1] = 1;
+			}
+			Directory.CreateDirectory(DataDir);
+			profile.Save(Path.Combine(DataDir, "Profile.xml"));
+			return this;
+		}
+
 		public GameRun Play(params string[] commands) {
 			var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Game.dll")) {
 				RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false
