@@ -78,14 +78,12 @@ namespace UnityEngine {
 	}
 
 	public struct ContactPoint {
-		public Vector3 point;
 		public Vector3 normal;
 	}
 
 	public class Collision {
 		public GameObject gameObject;
 		public Rigidbody rigidbody;
-		public Collider collider;
 		public Vector3 relativeVelocity;
 		public ContactPoint[] contacts;
 	}
@@ -190,9 +188,9 @@ namespace UnityEngine {
 			var rb = self.GetComponent<Rigidbody>();
 			var orb = other.GetComponent<Rigidbody>();
 			return new Collision {
-				gameObject = other.gameObject, rigidbody = orb, collider = other,
+				gameObject = other.gameObject, rigidbody = orb,
 				relativeVelocity = (orb != null ? orb.velocity : Vector3.zero) - (rb != null ? rb.velocity : Vector3.zero),
-				contacts = new[] { new ContactPoint { normal = normal, point = (self.transform.position + other.transform.position) / 2f } }
+				contacts = new[] { new ContactPoint { normal = normal } }
 			};
 		}
 

@@ -150,9 +150,10 @@ namespace Game.Tests {
 			Assert.Contains("<Sfx>false</Sfx>", run.Profile);
 			Assert.DoesNotContain("Screenmanager Resolution", File.ReadAllText(Path.Combine(run.DataDir, "prefs")));
 
-			run.Play("click Play", "show", "press Escape", "press Escape");
+			run.Play("click Play", "show", "press Escape", "press Escape", "show");
 			Assert.DoesNotContain("Sound:", run.Output);
 			Assert.Contains("Image SoundOff: SoundOff", run.Output);
+			Assert.Single(Regex.Matches(run.Output, "Screen: "));
 			Assert.Equal(0, run.ExitCode);
 		}
 
