@@ -166,9 +166,10 @@ namespace Game.Tests {
 
 		[Fact]
 		public void ReplayedLevelKeepsProgressAndGlassSoundsAlternate() {
-			var run = new GameRun().Play(Then(WinLevel1, "click Level1", "drag ShootBar 1 0.32", "wait 2"));
-			Assert.Matches("Sound: Jar1 1(.*\\n)*Sound: Jar2 1", run.Output);
-			Assert.Contains("<Level>2</Level>", run.Profile);
+			var run = new GameRun().WithProfile(3, false).Play(Then(WinLevel1, "click Level1", "drag ShootBar 1 0.32", "wait 2"));
+			Assert.Matches("Sound: Jar1 1(.*\\n)*Sound: Win 1(.*\\n)*Sound: Jar2 1", run.Output);
+			Assert.Contains("<Level>3</Level>", run.Profile);
+			Assert.Contains("<LevelMap>\n    <int>1</int>", run.Profile.Replace("\r", ""));
 		}
 	}
 }
