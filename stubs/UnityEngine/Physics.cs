@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's physics: plain 2-D motion in the x-y plane with no gravity and
 // no bounce. Colliders are boxes of their world scale; a hinge motor turns its body about the
 // joint's anchor; bodies that begin to overlap get OnCollisionEnter, then meet without bouncing.
-// A light drag stands in for the friction that lets a real board come to rest.
+// A light drag stands in for the friction that lets a real board come to rest, and a body whose
+// IsSleeping is true stops, as Unity's sleeping bodies do.
 using System;
 using System.Collections.Generic;
 using System.Linq;
