@@ -13,7 +13,7 @@ namespace Game.Tests {
 		public int ExitCode { get; private set; }
 
 		public string DataDir {
-			get { return Path.Combine(Home, "GlassSmash2"); }
+			get { return Path.Combine(Home, "Game"); }
 		}
 
 		public string Profile {
@@ -21,7 +21,7 @@ namespace Game.Tests {
 		}
 
 		public string Log {
-			get { return File.ReadAllText(Path.Combine(DataDir, "GlassSmash2.log")); }
+			get { return File.ReadAllText(Directory.GetFiles(DataDir, "*.log")[0]); }
 		}
 
 		/// <summary>

@@ -28,7 +28,7 @@ namespace Game.Tests {
 			Assert.Contains("<Sfx>true</Sfx>", run.Profile);
 			Assert.Contains("<Tutor>true</Tutor>", run.Profile);
 			Assert.Contains("Profile does not exists. Creating...", run.Log);
-			Assert.Contains("GLASSSMASH 2 v1.0.77 started.", run.Log);
+			Assert.Contains(" v1.0.77 started.", run.Log);
 			Assert.Contains("Steamworks initialized.", run.Log);
 			Assert.Contains("Text VersionText: v1.0.77", run.Output);
 			Assert.Matches("Text FpsText: FPS: 6[01]", run.Output);
