@@ -58,5 +58,12 @@ namespace Game.Tests {
 		public string LastScreen {
 			get { return Output.Substring(Output.LastIndexOf("Screen: ")); }
 		}
+
+		/// <summary>
+		/// What was printed before the last "show" command's screen.
+		/// </summary>
+		public string BeforeLastScreen {
+			get { return Output.Substring(0, Output.LastIndexOf("Screen: ")); }
+		}
 	}
 }

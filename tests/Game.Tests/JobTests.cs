@@ -37,7 +37,7 @@ namespace Game.Tests {
 		[Fact]
 		public void MapOpensUpToProfileLevelMarksCurrentAndRewardAndCloses() {
 			var run = new GameRun().WithProfile(3, false, 1).Play("press Return", "show", "press Escape", "show");
-			string map = run.Output.Substring(0, run.Output.LastIndexOf("Screen: "));
+			string map = run.BeforeLastScreen;
 			Assert.Contains("Button Level1\n", map);
 			Assert.Contains("Button Level3\n", map);
 			Assert.Contains("Button Level4 (not clickable)", map);
@@ -51,7 +51,7 @@ namespace Game.Tests {
 		[Fact]
 		public void LevelStartsFromItsFileWithTutorialOnFirstStartOnly() {
 			var run = new GameRun().Play("click Play", "click Level1", "show", "click Close", "click Restart", "show");
-			string first = run.Output.Substring(0, run.Output.LastIndexOf("Screen: "));
+			string first = run.BeforeLastScreen;
 			Assert.Contains("Text TutorText", first);
 			Assert.Contains("Text ShootersText: 3", first);
 			Assert.Contains("Object Jar(Clone) tag=trg pos=(-1.80, 0.34, 0.00)", first);
@@ -86,7 +86,7 @@ namespace Game.Tests {
 		public void RotatorSwitchesByClickAndByCtrl() {
 			var run = new GameRun().WithProfile(1, false).Play("click Play", "click Level1",
 				"mouse 742 576", "show", "press LeftControl", "show");
-			string clicked = run.Output.Substring(0, run.Output.LastIndexOf("Screen: "));
+			string clicked = run.BeforeLastScreen;
 			Assert.Contains("Sound: SwitchRotator 1", clicked);
 			Assert.Contains("Hammer(Clone) tag=ham pos=(3.00, 1.84, 0.00)", clicked);
 			Assert.Contains("Hammer(Clone) tag=ham pos=(-3.00, 0.34, 0.00)", run.LastScreen);
@@ -99,7 +99,7 @@ namespace Game.Tests {
 				"wait 3.5", "show", "drag ShootBar 1 0.25", "wait 3",
 				"press LeftControl", "drag ShootBar 1 0.17", "wait 3");
 			Assert.Matches("Sound: Contact 0\\.[0-9]+\\n(.*\\n)*Sound: Jar1 1\\n(.*\\n)*Sound: Bottle1 1\\n(.*\\n)*Sound: Vase1 1\\n(.*\\n)*Sound: Wineglass1 1\\n(.*\\n)*Sound: Win 1", run.Output);
-			string broken = run.Output.Substring(0, run.Output.LastIndexOf("Screen: "));
+			string broken = run.BeforeLastScreen;
 			Assert.Equal(3, Regex.Matches(broken, "Object Shard").Count);
 			Assert.DoesNotContain("Shard", run.LastScreen);
 			Assert.Contains("<Level>2</Level>", run.Profile);
