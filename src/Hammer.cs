@@ -41,6 +41,7 @@ public class Hammer : Unit {
 		GO.GetComponent<Renderer>().material.color = Color.white;
 		SetPosition(initPos - Anchor);
 		SetRotation(Quaternion.identity);
+		DestroyHingeJoint();
 		AddHingeJoint();
 		State = HammerState.Ready;
 		ResetTimer();

@@ -77,6 +77,13 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void HammerResetOnItsHingeKeepsOneHinge() {
+			Game.RestartScene();
+			Game.HammerUnit.Reset();
+			Assert.Single(Game.HammerUnit.GO.GetComponents<HingeJoint>());
+		}
+
+		[Fact]
 		public void LosePanelRestartsOrExits() {
 			Play("click Restart");
 			Game.SetLevelLost(true);
