@@ -14,7 +14,7 @@ public class ObservedValue<T> {
 		}
 		set {
 			// Fires OnValueChange only on a real change; SetSilently updates without notifying.
-			if(!this.currentValue.Equals(value)) {
+			if(!Equals(this.currentValue, value)) {
 				this.currentValue = value;
 				if(OnValueChange != null) {
 					OnValueChange();

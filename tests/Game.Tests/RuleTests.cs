@@ -84,6 +84,16 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void ObservedValueSetFromNullChangesAndNotifies() {
+			var observed = new ObservedValue<string>(null);
+			int changes = 0;
+			observed.OnValueChange += () => changes++;
+			observed.Value = "set";
+			Assert.Equal("set", observed.Value);
+			Assert.Equal(1, changes);
+		}
+
+		[Fact]
 		public void LosePanelRestartsOrExits() {
 			Play("click Restart");
 			Game.SetLevelLost(true);
