@@ -474,6 +474,7 @@ public class GameManager : Singleton<GameManager>
 		ach_WineSetGlasses = 0;
 		ach_PartySetGlasses = 0;
 		ach_SetBottle = false;
+		ach_HighSpeedSmash = false;
 
 
 		//Level Elements:
@@ -768,6 +769,7 @@ public class GameManager : Singleton<GameManager>
 		ach_PartySetGlasses		= 0;
 		ach_WineSetGlasses		= 0;
 		ach_SetBottle			= false;
+		ach_HighSpeedSmash		= false;
 	}
 
 	public void ProcessHammer()
