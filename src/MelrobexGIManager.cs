@@ -824,6 +824,9 @@ public class GUIManager : Singleton<GUIManager> {
 		if (editor_MovedGO == Singleton<GameManager>.I.HammerUnit.GO) {
 			Singleton<GameManager>.I.RotatorUnit.SetPosition(editor_MovedGO.transform.position + Singleton<GameManager>.I.HammerUnit.Anchor);
 		}
+		else if (editor_MovedGO == Singleton<GameManager>.I.Rotators[Singleton<GameManager>.I.RotatorIdx].GO) {
+			Singleton<GameManager>.I.HammerUnit.SetPosition(editor_MovedGO.transform.position - Singleton<GameManager>.I.HammerUnit.Anchor);
+		}
 		ToDbgEditorMovedGO();
 	}
 	
