@@ -35,7 +35,7 @@ public class GUIManager : Singleton<GUIManager> {
 	private int scrNo = 1;
 	
 	void Start() {
-		appVersionText.text = "v" + 1f.ToString("F1") + "." + 77.ToString();
+		appVersionText.text = "v" + APP.VERSION.ToString("F1") + "." + APP.BUILD.ToString();
 		sfxOffSprite1.SetActive(!Singleton<DataManager>.I.PlayerProfile.Sfx);
 		sfxOffSprite2.SetActive(!Singleton<DataManager>.I.PlayerProfile.Sfx);
 		shooterTextColor = ShootersText.color;

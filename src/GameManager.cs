@@ -79,8 +79,8 @@ public class GameManager : Singleton<GameManager>
 	public Hammer HammerUnit { get; private set; }
 
 
-	float GetAppVersion(){ return 1f; }
-	float GetAppBuild(){ return 77; }
+	float GetAppVersion(){ return APP.VERSION; }
+	float GetAppBuild(){ return APP.BUILD; }
 
 
 	void Start()
@@ -108,7 +108,7 @@ public class GameManager : Singleton<GameManager>
 		levelTimer = new Timer();
 		ach_LongPlayingHammer = new Timer();
 
-		Singleton<LogManager>.I.Write("GLASSSMASH 2 v" + GetAppVersion().ToString("F1") + "." + GetAppBuild().ToString() + " started.");
+		Singleton<LogManager>.I.Write(APP.NAME + " v" + GetAppVersion().ToString("F1") + "." + GetAppBuild().ToString() + " started.");
 
 		if(SteamManager.Initialized)
 		{
@@ -1334,9 +1334,9 @@ public class GameManager : Singleton<GameManager>
 	}
 
 
-	public bool IsDevMode() {return false;}
+	public bool IsDevMode() {return MAIN.DEVMODE;}
 
-	public bool IsLogToDbg() {return false;}
+	public bool IsLogToDbg() {return MAIN.LOG2DBG;}
 
 	public void Editor_SwitchMode() {
 		IsEditorMode = !IsEditorMode;
