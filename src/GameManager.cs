@@ -60,7 +60,7 @@ public class GameManager : Singleton<GameManager>
 	private bool ach_SetBottle			= false,
 				 ach_HighSpeedSmash		= false;
 	private Timer ach_LongPlayingHammer;
-	Achv[] ach_Data						= new Achv[15];
+	Achv[] ach_Data						= new Achv[MAIN.ACHV_COUNT];
 
 
 	public bool IsEditorMode { get; private set; }
@@ -134,10 +134,10 @@ public class GameManager : Singleton<GameManager>
 			if(HammerUnit.State == HammerState.Ready || HammerUnit.State == HammerState.Rotating)
 			{	
 				if(Input.GetKey(KeyCode.LeftArrow)) {
-					Singleton<GUIManager>.I.ShootBar.value -= Time.deltaTime/4f;
+					Singleton<GUIManager>.I.ShootBar.value -= Time.deltaTime/CTRL.KBD_SPEED;
 				}
 				else if(Input.GetKey(KeyCode.RightArrow)) {
-					Singleton<GUIManager>.I.ShootBar.value += Time.deltaTime/4f;
+					Singleton<GUIManager>.I.ShootBar.value += Time.deltaTime/CTRL.KBD_SPEED;
 				}
 
 				if(Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.Space)) {
@@ -221,14 +221,14 @@ public class GameManager : Singleton<GameManager>
 
 			// A one-second grace period after the shot lets the hammer leave the rotator before it
 			// is tested for sleeping or leaving the board.
-			if(HammerUnit.GetTimerValue() > 1f)
+			if(HammerUnit.GetTimerValue() > MAIN.HAMM_NOCHKTIME)
 			{
 				if(HammerUnit.IsSleeping())
 				{
 					HammerUnit.State = HammerState.Stopped;
 					StartCoroutine(FadeHammer());
 				}
-				else if(HammerUnit.GetPosition().magnitude > 12f)
+				else if(HammerUnit.GetPosition().magnitude > MAIN.OUT_ZONE)
 				{
 					HammersQty--;
 
@@ -254,7 +254,7 @@ public class GameManager : Singleton<GameManager>
 			{
 				// Targets flung beyond the board are smashed and counted as if they had been hit.
 				// Targets still moving inside keep the board busy.
-				if(targ.GetPosition().magnitude > 12f)
+				if(targ.GetPosition().magnitude > MAIN.OUT_ZONE)
 				{
 					if(GetAchievement(8) == 0) {
 						ach_FlyingGlass++;
@@ -292,7 +292,7 @@ public class GameManager : Singleton<GameManager>
 		foreach(GameObject ball in Balls) 
 		{
 			// Balls beyond radius 12 are ignored even if they are still moving.
-			if(ball.transform.position.magnitude < 12f && 
+			if(ball.transform.position.magnitude < MAIN.OUT_ZONE && 
 			   !ball.GetComponent<Rigidbody>().IsSleeping()) 
 			{	
 				onBoard = false;
@@ -319,7 +319,7 @@ public class GameManager : Singleton<GameManager>
 	{
 		// Level checks run about every 0.32 s rather than every frame. The timer is reset only
 		// when a check actually runs.
-		if(levelTimer.GetSeconds() > 0.32f)
+		if(levelTimer.GetSeconds() > MAIN.CHECKTIME)
 		{
 			bool hammerOnBoard = CheckHammer();
 			bool targOnBoard = CheckTargets();
@@ -339,7 +339,7 @@ public class GameManager : Singleton<GameManager>
 				{
 					// Progress advances only in campaign mode. Replaying an earlier level as a
 					// single level does not move the saved level.
-					if(GetLevel() < 48) {
+					if(GetLevel() < MAIN.LEVELS_COUNT) {
 						Singleton<DataManager>.I.PlayerProfile.Level = GetLevel() + 1;
 					}
 					else if(!Singleton<DataManager>.I.PlayerProfile.Done) {
@@ -369,7 +369,7 @@ public class GameManager : Singleton<GameManager>
 					SetAchievement(10);
 				}
 
-				if(GetLevel() < 48) 
+				if(GetLevel() < MAIN.LEVELS_COUNT) 
 				{
 					SetState(GameState.PauseState);
 					Singleton<GUIManager>.I.ShowMap(false);
@@ -389,7 +389,7 @@ public class GameManager : Singleton<GameManager>
 				if(GetAchievement(13) == 1 && GetAchievement(14) == 0) 
 				{
 					bool b14 = true;
-					for(int i = 0; i < 48; i++) {
+					for(int i = 0; i < MAIN.LEVELS_COUNT; i++) {
 						if(Singleton<DataManager>.I.PlayerProfile.LevelMap[i] == 0) {
 							b14 = false;
 							break;
@@ -787,7 +787,7 @@ public class GameManager : Singleton<GameManager>
 				forceCoeff = (Singleton<GUIManager>.I.ShootBar.value - 0.5f)/0.5f;
 
 				JointMotor motor = HammerUnit.GO.GetComponent<HingeJoint>().motor;
-				motor.targetVelocity = 1200 * forceCoeff;
+				motor.targetVelocity = CTRL.MAX_ANGLE_SPEED * forceCoeff;
 				HammerUnit.GO.GetComponent<HingeJoint>().motor = motor;
 
 				shootbarCurrValue = Singleton<GUIManager>.I.ShootBar.value;
@@ -809,11 +809,11 @@ public class GameManager : Singleton<GameManager>
 
 		// Alpha drops by deltaTime/0.6 each frame, so the hammer fades out over 0.6 s before it is
 		// moved away and spent.
-		while(HammerUnit.GetTimerValue() < 0.6f)
+		while(HammerUnit.GetTimerValue() < MAIN.HAMM_FADE_TIME)
 		{
 			Color col = HammerUnit.GO.GetComponent<Renderer>().material.color;
 			HammerUnit.GO.GetComponent<Renderer>().material.color =
-				new Color(col.r, col.g, col.b, col.a - Time.deltaTime/0.6f);
+				new Color(col.r, col.g, col.b, col.a - Time.deltaTime/MAIN.HAMM_FADE_TIME);
 
 			yield return null;
 		}
@@ -918,10 +918,10 @@ public class GameManager : Singleton<GameManager>
 			if(levData.IgnoreBallMove) {
 				// A tiny sleep threshold keeps balls awake longer on levels whose win check
 				// ignores ball motion.
-				newBall.GetComponent<Rigidbody>().sleepThreshold = 0.001f;
+				newBall.GetComponent<Rigidbody>().sleepThreshold = MAIN.BALL_SLEEP_THOLD_IGNR;
 			}
 			else {
-				newBall.GetComponent<Rigidbody>().sleepThreshold = 0.025f;
+				newBall.GetComponent<Rigidbody>().sleepThreshold = MAIN.BALL_SLEEP_THOLD;
 			}
 			newBall.GetComponent<Renderer>().material.SetTextureScale("_MainTex", new Vector2(bll.Scl.x, bll.Scl.y));
 
@@ -994,16 +994,16 @@ public class GameManager : Singleton<GameManager>
 		float alfa0 = targ.GO.transform.GetChild(0).GetComponent<Renderer>().materials[0].color.a;
 		float alfa1 = targ.GO.transform.GetChild(0).GetComponent<Renderer>().materials[1].color.a;
 		
-		while(targ.GetDestrTime() < 3f)
+		while(targ.GetDestrTime() < MAIN.DEBR_FADE_TIME)
 		{
 			for(int i = 0; i < targ.GO.transform.childCount; i++)
 			{
 				Color col = targ.GO.transform.GetChild(i).GetComponent<Renderer>().materials[0].color;
-				col.a = col.a - alfa0 * Time.deltaTime/3f;
+				col.a = col.a - alfa0 * Time.deltaTime/MAIN.DEBR_FADE_TIME;
 				targ.GO.transform.GetChild(i).GetComponent<Renderer>().materials[0].color = col;
 				
 				col = targ.GO.transform.GetChild(i).GetComponent<Renderer>().materials[1].color;
-				col.a = col.a - alfa1 * Time.deltaTime/3f;
+				col.a = col.a - alfa1 * Time.deltaTime/MAIN.DEBR_FADE_TIME;
 				targ.GO.transform.GetChild(i).GetComponent<Renderer>().materials[1].color = col;
 			}
 			yield return null;
@@ -1072,9 +1072,9 @@ public class GameManager : Singleton<GameManager>
 
 		// Break thresholds differ by what hit the target: 0.5 for bricks, 0.55 for another target
 		// and 0.45 for the hammer or a ball, measured after scaling by the normal factor.
-		if((collisionType == 1 && (impulse.magnitude > 0.5f)) || 
-		   (collisionType == 2 && (impulse.magnitude > 0.55f)) || 
-		   (collisionType == 3 && (impulse.magnitude > 0.45f))) 
+		if((collisionType == 1 && (impulse.magnitude > COLL.WALL_BREAK)) || 
+		   (collisionType == 2 && (impulse.magnitude > COLL.TARGET_BREAK)) || 
+		   (collisionType == 3 && (impulse.magnitude > COLL.HAMMER_BREAK))) 
 		{	
 			//Смерть стекляшке 
 			targ.Smash(DebrisPrefabs[(int)targ.Kind]);
@@ -1086,17 +1086,17 @@ public class GameManager : Singleton<GameManager>
 			// Debris kick is 12% of the impulse for brick and target hits and 10% for hammer and
 			// ball hits, clamped per axis to ±0.25. An impulse x of 3 gives 0.36, clamped to 0.25.
 			if(collisionType == 1 || collisionType == 2) {
-				xImpulse = Mathf.Clamp(impulse.x * 0.12f, -0.25f, 0.25f);
-				yImpulse = Mathf.Clamp(impulse.y * 0.12f, -0.25f, 0.25f);
+				xImpulse = Mathf.Clamp(impulse.x * COLL.TARG_DEBRIS_PUSH_COEF, -COLL.PUSH_DEBRIS_FORCE, COLL.PUSH_DEBRIS_FORCE);
+				yImpulse = Mathf.Clamp(impulse.y * COLL.TARG_DEBRIS_PUSH_COEF, -COLL.PUSH_DEBRIS_FORCE, COLL.PUSH_DEBRIS_FORCE);
 			}
 			else {
-				xImpulse = Mathf.Clamp(impulse.x * 0.1f, -0.25f, 0.25f);
-				yImpulse = Mathf.Clamp(impulse.y * 0.1f, -0.25f, 0.25f);
+				xImpulse = Mathf.Clamp(impulse.x * COLL.HAMMER_DEBRIS_PUSH_COEF, -COLL.PUSH_DEBRIS_FORCE, COLL.PUSH_DEBRIS_FORCE);
+				yImpulse = Mathf.Clamp(impulse.y * COLL.HAMMER_DEBRIS_PUSH_COEF, -COLL.PUSH_DEBRIS_FORCE, COLL.PUSH_DEBRIS_FORCE);
 			}
 			for(int i = 0; i < targ.GO.transform.childCount; i++) {
 				// Each shard gets the same kick turned by a random angle of up to 45 degrees
 				// either way, so the fragments spread out.
-				Vector3 vImpulse = Quaternion.AngleAxis(UnityEngine.Random.Range(-45f, 45f), Vector3.forward) * new Vector3(xImpulse, yImpulse, 0f);
+				Vector3 vImpulse = Quaternion.AngleAxis(UnityEngine.Random.Range(-COLL.SPLASH_HALF_ANG, COLL.SPLASH_HALF_ANG), Vector3.forward) * new Vector3(xImpulse, yImpulse, 0f);
 				targ.GO.transform.GetChild(i).GetComponent<Rigidbody>().AddForce(vImpulse, ForceMode.Impulse);
 			}
 
@@ -1178,7 +1178,7 @@ public class GameManager : Singleton<GameManager>
 
 			// Volume scales so that an impulse at the hammer break threshold of 0.45 plays at full
 			// volume. Weaker touches play proportionally quieter.
-			Singleton<SfxManager>.I.PlaySfx(Sfx.Contact, impulse.magnitude/0.45f);
+			Singleton<SfxManager>.I.PlaySfx(Sfx.Contact, impulse.magnitude/COLL.HAMMER_BREAK);
 		}
 
 		return false;
@@ -1215,7 +1215,7 @@ public class GameManager : Singleton<GameManager>
 
 			// The step is proportional to the total angle, so any rotation finishes in about a
 			// third of a second. The last step is trimmed so the sum never passes the angle.
-			float A = angle * Time.deltaTime * 3f;
+			float A = angle * Time.deltaTime * MAIN.ROTR_RETURN_SPEED;
 
 			if(A + sumAngle > angle) {
 				A = angle - sumAngle;
@@ -1238,11 +1238,11 @@ public class GameManager : Singleton<GameManager>
 
 		shootbarTimer.Reset();
 		
-		while(shootbarTimer.GetSeconds() < 0.25f) {
+		while(shootbarTimer.GetSeconds() < MAIN.SHOOTBAR_RESET_TIME) {
 			
 			// Moves the bar linearly toward 0.5 over 0.25 s. The overshoot check snaps it to 0.5
 			// once it crosses the centre.
-			newVal = Singleton<GUIManager>.I.ShootBar.value + (0.5f - initVal) * Time.deltaTime / 0.25f;
+			newVal = Singleton<GUIManager>.I.ShootBar.value + (0.5f - initVal) * Time.deltaTime / MAIN.SHOOTBAR_RESET_TIME;
 			
 			if((initVal < 0.5f && newVal > 0.5f) ||
 			   (initVal > 0.5f && newVal < 0.5f)) {
@@ -1294,7 +1294,7 @@ public class GameManager : Singleton<GameManager>
 
 	IEnumerator LoadSteamAchievementsData()
 	{
-		for(int i = 0; i < 15; i++) {
+		for(int i = 0; i < MAIN.ACHV_COUNT; i++) {
 			// One achievement is queried per frame. GetAchievement reads the cached values, which
 			// stay false until this loop fills them.
 			SteamUserStats.GetAchievement(ach_Data[i].Name, out ach_Data[i].Value);
@@ -1324,7 +1324,7 @@ public class GameManager : Singleton<GameManager>
 
 	void SetAchievement(int achId)
 	{
-		if(SteamManager.Initialized && achId >= 0 && achId < 15)
+		if(SteamManager.Initialized && achId >= 0 && achId < MAIN.ACHV_COUNT)
 		{	
 			ach_Data[achId].Value = true;
 			SteamManager.Instance.UnlockAchievement(ach_Data[achId].Name);
