@@ -17,7 +17,7 @@ public class DataManager : Singleton<DataManager>
         /// LevelMap elements from the file replace it, so the length follows the file rather than
         /// always being 48.
         /// </summary>
-        public int[] LevelMap = new int[48];
+        public int[] LevelMap = new int[MAIN.LEVELS_COUNT];
 
 		/// <summary>
 		/// XmlSerializer needs this parameterless constructor; a loaded profile keeps the file's

@@ -46,9 +46,9 @@ public class GUIManager : Singleton<GUIManager> {
 		if (Singleton<GameManager>.I.IsDevMode()) {
 			if (Singleton<GameManager>.I.GetState() == GameState.PlayState) {
 				if (Input.GetKeyDown(KeyCode.PageDown)) {
-					// 48 is the upper level bound for stepping forward, so PageDown does nothing
+					// LEVELS_COUNT is the upper level bound for stepping forward, so PageDown does nothing
 					// on the last level.
-					if (Singleton<GameManager>.I.GetLevel() < 48) {
+					if (Singleton<GameManager>.I.GetLevel() < MAIN.LEVELS_COUNT) {
 						//---SERVICE_BEGIN---
 						bool isEditorMode = Singleton<GameManager>.I.IsEditorMode;
 						if (isEditorMode) {
@@ -145,47 +145,47 @@ public class GUIManager : Singleton<GUIManager> {
 						//Rotation
 						if (Input.GetKey(KeyCode.LeftShift)) {
 							if (Input.GetKey(KeyCode.E)) {
-								Editor_RotateGO(-2f);
+								Editor_RotateGO(-EDITOR.ROT_STEP);
 							}
 							else if (Input.GetKey(KeyCode.Q)) {
-								Editor_RotateGO(2f);
+								Editor_RotateGO(EDITOR.ROT_STEP);
 							}
 						}
 						else if (Input.GetKeyDown(KeyCode.E)) {
-							Editor_RotateGO(-2f);
+							Editor_RotateGO(-EDITOR.ROT_STEP);
 						}
 						else if (Input.GetKeyDown(KeyCode.Q)) {
-							Editor_RotateGO(2f);
+							Editor_RotateGO(EDITOR.ROT_STEP);
 						}
 						//Scale X
 						if (Input.GetKey(KeyCode.LeftShift)) {
 							if (Input.GetKey(KeyCode.A)) {
-								Editor_SetGOScale(editor_MovedGO.transform.localScale.x - 0.033f, editor_MovedGO.transform.localScale.y, editor_MovedGO.transform.localScale.z);
+								Editor_SetGOScale(editor_MovedGO.transform.localScale.x - EDITOR.SCL_STEP, editor_MovedGO.transform.localScale.y, editor_MovedGO.transform.localScale.z);
 							}
 							else if (Input.GetKey(KeyCode.D)) {
-								Editor_SetGOScale(editor_MovedGO.transform.localScale.x + 0.033f, editor_MovedGO.transform.localScale.y, editor_MovedGO.transform.localScale.z);
+								Editor_SetGOScale(editor_MovedGO.transform.localScale.x + EDITOR.SCL_STEP, editor_MovedGO.transform.localScale.y, editor_MovedGO.transform.localScale.z);
 							}
 						}
 						else if (Input.GetKeyDown(KeyCode.A)) {
-							Editor_SetGOScale(editor_MovedGO.transform.localScale.x - 0.033f, editor_MovedGO.transform.localScale.y, editor_MovedGO.transform.localScale.z);
+							Editor_SetGOScale(editor_MovedGO.transform.localScale.x - EDITOR.SCL_STEP, editor_MovedGO.transform.localScale.y, editor_MovedGO.transform.localScale.z);
 						}
 						else if (Input.GetKeyDown(KeyCode.D)) {
-							Editor_SetGOScale(editor_MovedGO.transform.localScale.x + 0.033f, editor_MovedGO.transform.localScale.y, editor_MovedGO.transform.localScale.z);
+							Editor_SetGOScale(editor_MovedGO.transform.localScale.x + EDITOR.SCL_STEP, editor_MovedGO.transform.localScale.y, editor_MovedGO.transform.localScale.z);
 						}
 						//Scale Y
 						if (Input.GetKey(KeyCode.LeftShift)) {
 							if (Input.GetKey(KeyCode.W)) {
-								Editor_SetGOScale(editor_MovedGO.transform.localScale.x, editor_MovedGO.transform.localScale.y + 0.033f, editor_MovedGO.transform.localScale.z);
+								Editor_SetGOScale(editor_MovedGO.transform.localScale.x, editor_MovedGO.transform.localScale.y + EDITOR.SCL_STEP, editor_MovedGO.transform.localScale.z);
 							}
 							else if (Input.GetKey(KeyCode.S)) {
-								Editor_SetGOScale(editor_MovedGO.transform.localScale.x, editor_MovedGO.transform.localScale.y - 0.033f, editor_MovedGO.transform.localScale.z);
+								Editor_SetGOScale(editor_MovedGO.transform.localScale.x, editor_MovedGO.transform.localScale.y - EDITOR.SCL_STEP, editor_MovedGO.transform.localScale.z);
 							}
 						}
 						else if (Input.GetKeyDown(KeyCode.W)) {
-							Editor_SetGOScale(editor_MovedGO.transform.localScale.x, editor_MovedGO.transform.localScale.y + 0.033f, editor_MovedGO.transform.localScale.z);
+							Editor_SetGOScale(editor_MovedGO.transform.localScale.x, editor_MovedGO.transform.localScale.y + EDITOR.SCL_STEP, editor_MovedGO.transform.localScale.z);
 						}
 						else if (Input.GetKeyDown(KeyCode.S)) {
-							Editor_SetGOScale(editor_MovedGO.transform.localScale.x, editor_MovedGO.transform.localScale.y - 0.033f, editor_MovedGO.transform.localScale.z);
+							Editor_SetGOScale(editor_MovedGO.transform.localScale.x, editor_MovedGO.transform.localScale.y - EDITOR.SCL_STEP, editor_MovedGO.transform.localScale.z);
 						}
 						//Position
 						if (Input.GetKeyDown(KeyCode.LeftArrow)) {
@@ -496,7 +496,7 @@ public class GUIManager : Singleton<GUIManager> {
 		Singleton<SfxManager>.I.PlaySfx(Sfx.Click, 1f);
 		if (Screen.fullScreen) {
 			//---SERVICE_BEGIN_#02---
-			Screen.SetResolution(1024, 768, false);
+			Screen.SetResolution(APP.DEFAULT_WIN_WIDTH, APP.DEFAULT_WIN_HEIGHT, false);
 			//---SERVICE_END_#02---
 		}
 		else {
@@ -624,11 +624,11 @@ public class GUIManager : Singleton<GUIManager> {
     /// </summary>
     private IEnumerator FadeReward() {
         rwrdFadeTimer.Reset();
-        while (rwrdFadeTimer.GetSeconds() < 1.0f) {
+        while (rwrdFadeTimer.GetSeconds() < MAIN.RWRD_FADE_TIME) {
             Color col = shootbarHandleReward.GetComponentInChildren<Image>().color;
-            shootbarHandleReward.GetComponentInChildren<Image>().color = new Color(col.r, col.g, col.b, col.a - (Time.deltaTime / 1.0f));
+            shootbarHandleReward.GetComponentInChildren<Image>().color = new Color(col.r, col.g, col.b, col.a - (Time.deltaTime / MAIN.RWRD_FADE_TIME));
             col = ShootersText.color;
-            ShootersText.color = new Color(col.r, col.g, col.b, col.a - (Time.deltaTime / 1.0f));
+            ShootersText.color = new Color(col.r, col.g, col.b, col.a - (Time.deltaTime / MAIN.RWRD_FADE_TIME));
             yield return null;
         }        
     }
@@ -880,8 +880,8 @@ public class GUIManager : Singleton<GUIManager> {
 		Target targ = Singleton<GameManager>.I.FindTarget(editor_MovedGO);
 		Vector3 pos = targ.GetPosition();
 		// The copy is offset by 0.25 on both axes so it does not sit exactly on the original.
-		pos.x += 0.25f;
-		pos.y += 0.25f;
+		pos.x += EDITOR.DUBLICATE_STEP;
+		pos.y += EDITOR.DUBLICATE_STEP;
 		Singleton<GameManager>.I.Targets.Add(new Target(Singleton<GameManager>.I.TargetPrefabs[(int)targ.Kind], 
 														pos, 
 														targ.GetRotation(), 
@@ -894,8 +894,8 @@ public class GUIManager : Singleton<GUIManager> {
 	
 	public void Editor_DuplicateBrick() {
 		Vector3 pos = editor_MovedGO.transform.position;
-		pos.x += 0.25f;
-		pos.y += 0.25f;
+		pos.x += EDITOR.DUBLICATE_STEP;
+		pos.y += EDITOR.DUBLICATE_STEP;
 		GameObject brkGO = (GameObject)Instantiate(Singleton<GameManager>.I.BrickPrefab,  pos, 
 										  editor_MovedGO.transform.rotation);
 		brkGO.GetComponent<Renderer>().material.SetTexture("_MainTex", Singleton<GameManager>.I.BrickTextures[Singleton<GameManager>.I.BrickVal]);

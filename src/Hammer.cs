@@ -74,7 +74,7 @@ public class Hammer : Unit {
 		hj.connectedAnchor = new Vector3(0F, 0F, 0F);
 		
 		var motor = hj.motor;
-		motor.force = 250;
+		motor.force = CTRL.MOTOR_FORCE;
 		// Default 0 makes the motor hold the hammer still.
 		motor.targetVelocity = velocity;
 		motor.freeSpin = false;
