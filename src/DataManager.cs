@@ -228,9 +228,7 @@ public class DataManager : Singleton<DataManager>
 
     public LevelData LoadLevel(int levelNo)
     {
-        Level = new LevelData();
-        // The instance made just above is replaced at once; when the resource is missing, Level
-        // becomes null and callers get null back.
+        // When the resource is missing, Level becomes null and callers get null back.
         Level = LevelData.Load(levelNo);
         return Level;
     }
